@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Aspose;
 using Aspose.Email;
 using SevenZip;
-using ixrenix_comman_api;
+using vsoftware_comman_api;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
