@@ -1525,13 +1525,18 @@ namespace PritaTra
                     }
                 }
                 // Opens the destination in the shell, resets the controls and turns the Cancel
-                // button back into Exit. This runs whether the run finished or was cancelled.
+                // button back into Exit. This runs whether the run finished or was cancelled; a
+                // shell that cannot open the folder does not stop the reset.
                 if (progressBar1.InvokeRequired)
                 {
                     progressBar1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
                     {
-                        if (Directory.Exists(destinationPath))
-                            System.Diagnostics.Process.Start(destinationPath);
+                        try
+                        {
+                            if (Directory.Exists(destinationPath))
+                                System.Diagnostics.Process.Start(destinationPath);
+                        }
+                        catch { }
                         this.progressBar1.Value = 0; // progress end
                         button3.Text = "Exit";
                         toolStripStatusL1.Text = "Conversion process has been completed"; // message show when conversation end
@@ -1540,8 +1545,12 @@ namespace PritaTra
                 }
                 else
                 {
-                    if (Directory.Exists(destinationPath))
-                        System.Diagnostics.Process.Start(destinationPath);
+                    try
+                    {
+                        if (Directory.Exists(destinationPath))
+                            System.Diagnostics.Process.Start(destinationPath);
+                    }
+                    catch { }
                     this.progressBar1.Value = 0; // progress end
                     button3.Text = "Exit";
                     toolStripStatusL1.Text = "Conversion process has been completed"; // message show when conversation end

@@ -1,11 +1,13 @@
 // Stand-in for Aspose.Email.Mapi and Aspose.Email.Calendar (a paid library, not to be used here):
 // MapiMessage holds one item of an export (a mail as MIME through MimeKit; a contact or an
 // appointment as its vCard or iCalendar text, carried in a MIME message too). Only the members this
-// program calls; members that are not done yet throw NotImplementedException.
+// program calls. Outlook .msg files are written by MsgKit.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using Aspose.Email.Calendar;
 using MimeKit;
 
 namespace Aspose.Email.Calendar
@@ -18,8 +20,6 @@ namespace Aspose.Email.Calendar
 
 namespace Aspose.Email.Mapi
 {
-    using Aspose.Email.Calendar;
-
     public enum ContactSaveFormat
     {
         VCard
@@ -58,76 +58,108 @@ namespace Aspose.Email.Mapi
         /// </summary>
         public static MapiMessage FromItemText(string messageClass, string itemText)
         {
-            var lines = ContentLines.Parse(itemText);
-            string subject = ContentLines.Value(lines, "FN") ?? ContentLines.Value(lines, "SUMMARY") ?? ContentLines.Value(lines, "N") ?? "";
-            var mime = new MimeMessage { Subject = subject };
+            var lines = new ContentLines(itemText);
+            var mime = new MimeMessage { Subject = lines.Text("FN") ?? lines.Text("SUMMARY") ?? lines.Text("N") ?? "" };
             mime.Body = new TextPart("plain") { Text = itemText };
             return new MapiMessage(messageClass, mime, itemText);
         }
 
+        /// <summary>Writes an Outlook .msg of the message (MsgKit).</summary>
         public void Save(string path)
         {
-            throw new NotImplementedException();
+            using (var eml = new MemoryStream())
+            using (var msg = File.Create(path))
+            {
+                Mime.WriteTo(eml);
+                eml.Position = 0;
+                MsgKit.Converter.ConvertEmlToMsg(eml, msg);
+            }
         }
 
         public void Save(string path, SaveOptions options)
         {
-            throw new NotImplementedException();
+            MessageWriter.Write(Mime, path, options.SaveType);
         }
 
+        /// <summary>A MapiContact for a contact item, a MapiCalendar for an appointment, else the message.</summary>
         public IMapiMessageItem ToMapiMessageItem()
         {
-            throw new NotImplementedException();
+            if (MessageClass == "IPM.Contact")
+                return new MapiContact(new ContentLines(ItemText));
+            if (MessageClass == "IPM.Appointment")
+                return new MapiCalendar(new ContentLines(ItemText));
+            return this;
         }
     }
 
     public class MapiContact : IMapiMessageItem
     {
+        private readonly ContentLines lines;
+
+        internal MapiContact(ContentLines lines)
+        {
+            this.lines = lines;
+        }
+
+        /// <summary>Writes a vCard 3.0 of the contact's name, e-mail addresses, phones and organisation.</summary>
         public void Save(string path, ContactSaveFormat format)
         {
-            throw new NotImplementedException();
+            File.WriteAllText(path, "BEGIN:VCARD\r\nVERSION:3.0\r\n" + lines.Write("N", "FN", "ORG", "EMAIL", "TEL") + "END:VCARD\r\n");
         }
     }
 
     public class MapiCalendar : IMapiMessageItem
     {
+        private readonly ContentLines lines;
+
+        internal MapiCalendar(ContentLines lines)
+        {
+            this.lines = lines;
+        }
+
+        /// <summary>Writes an iCalendar VEVENT of the appointment's summary, start, end, location and description.</summary>
         public void Save(string path, AppointmentSaveFormat format)
         {
-            throw new NotImplementedException();
+            string uid = lines.Raw("UID") ?? Guid.NewGuid().ToString();
+            File.WriteAllText(path, "BEGIN:VCALENDAR\r\nVERSION:2.0\r\nPRODID:-//PritaTra//EN\r\nBEGIN:VEVENT\r\nUID:" + uid +
+                "\r\nDTSTAMP:" + DateTime.UtcNow.ToString("yyyyMMdd'T'HHmmss'Z'") + "\r\n" +
+                lines.Write("SUMMARY", "DTSTART", "DTEND", "LOCATION", "DESCRIPTION") + "END:VEVENT\r\nEND:VCALENDAR\r\n");
         }
     }
 
     /// <summary>The content lines of a vCard or iCalendar text (RFC 6350, RFC 5545), unfolded.</summary>
-    internal static class ContentLines
+    internal class ContentLines
     {
-        public static List<KeyValuePair<string, string>> Parse(string text)
+        // name (upper case), the name with its parameters as written, and the raw value
+        private readonly List<Tuple<string, string, string>> lines = new List<Tuple<string, string, string>>();
+
+        public ContentLines(string text)
         {
-            var result = new List<KeyValuePair<string, string>>();
             string unfolded = text.Replace("\r\n", "\n").Replace("\n ", "").Replace("\n\t", "");
             foreach (string line in unfolded.Split('\n'))
             {
                 int colon = line.IndexOf(':');
-                if (colon <= 0)
-                    continue;
-                string name = line.Substring(0, colon).Split(';')[0].ToUpperInvariant();
-                result.Add(new KeyValuePair<string, string>(name, Unescape(line.Substring(colon + 1))));
+                if (colon > 0)
+                {
+                    string left = line.Substring(0, colon);
+                    lines.Add(Tuple.Create(left.Split(';')[0].ToUpperInvariant(), left, line.Substring(colon + 1)));
+                }
             }
-            return result;
         }
 
-        public static string Value(List<KeyValuePair<string, string>> lines, string name)
-        {
-            return Values(lines, name).FirstOrDefault();
-        }
+        public string Raw(string name) => lines.FirstOrDefault(line => line.Item1 == name)?.Item3;
 
-        public static IEnumerable<string> Values(List<KeyValuePair<string, string>> lines, string name)
-        {
-            return lines.Where(line => line.Key == name).Select(line => line.Value);
-        }
+        public string Text(string name) => Raw(name)?.Replace("\\n", "\n").Replace("\\N", "\n").Replace("\\,", ",")
+            .Replace("\\;", ";").Replace("\\\\", "\\");
 
-        private static string Unescape(string value)
+        /// <summary>The lines with these names, in that order, as they were written.</summary>
+        public string Write(params string[] names)
         {
-            return value.Replace("\\n", "\n").Replace("\\N", "\n").Replace("\\,", ",").Replace("\\;", ";").Replace("\\\\", "\\");
+            var text = new StringBuilder();
+            foreach (string name in names)
+                foreach (var line in lines.Where(line => line.Item1 == name))
+                    text.Append(line.Item2).Append(':').Append(line.Item3).Append("\r\n");
+            return text.ToString();
         }
     }
 }

@@ -1,8 +1,13 @@
 // Stand-in for Aspose.Email.Storage.Pst and Aspose.Email.Storage.Mbox (a paid library, not to be used
 // here): only the members this program calls. Members that are not done yet throw
-// NotImplementedException.
+// NotImplementedException. The mbox writer writes the mboxrd format.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using Aspose.Email.Mapi;
 
 namespace Aspose.Email.Storage.Pst
@@ -53,14 +58,42 @@ namespace Aspose.Email.Storage.Pst
 
 namespace Aspose.Email.Storage.Mbox
 {
+    /// <summary>Appends messages to an mbox file.</summary>
     public class MboxStorageWriter : IDisposable
     {
-        public void WriteMessage(MailMessage message) => throw new NotImplementedException();
-        public void Dispose() => throw new NotImplementedException();
+        private readonly StreamWriter writer;
+
+        protected MboxStorageWriter(string path)
+        {
+            writer = new StreamWriter(path, false, new UTF8Encoding(false)) { NewLine = "\n" };
+        }
+
+        /// <summary>
+        /// Writes a "From " separator line, then the message with LF line ends, mboxrd-quoted: a
+        /// line that matches "^>*From " gets one more ">".
+        /// </summary>
+        public void WriteMessage(MailMessage message)
+        {
+            string sender = message.Mime.From.Mailboxes.FirstOrDefault()?.Address ?? "MAILER-DAEMON";
+            DateTimeOffset date = message.Mime.Headers.Contains(MimeKit.HeaderId.Date) ? message.Mime.Date : DateTimeOffset.Now;
+            writer.WriteLine("From " + sender + " " + date.UtcDateTime.ToString("ddd MMM d HH:mm:ss yyyy", CultureInfo.InvariantCulture));
+            var mime = new MemoryStream();
+            message.Mime.WriteTo(new MimeKit.FormatOptions { NewLineFormat = MimeKit.NewLineFormat.Unix }, mime);
+            foreach (string line in Encoding.UTF8.GetString(mime.ToArray()).TrimEnd('\n').Split('\n'))
+                writer.WriteLine(Regex.IsMatch(line, "^>*From ") ? ">" + line : line);
+            writer.WriteLine();
+        }
+
+        public void Dispose()
+        {
+            writer.Dispose();
+        }
     }
 
     public class MboxrdStorageWriter : MboxStorageWriter
     {
-        public MboxrdStorageWriter(string path, bool leaveOpen) => throw new NotImplementedException();
+        public MboxrdStorageWriter(string path, bool leaveOpen) : base(path)
+        {
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using SharpCompress.Common;
 using SharpCompress.Writers;
+using Xunit;
 
 namespace PritaTra.Tests
 {
@@ -90,6 +91,48 @@ namespace PritaTra.Tests
         public static object Call(object target, string name, params object[] args) => target.GetType().GetMethod(name, Flags).Invoke(target, args);
     }
 
+    /// <summary>Runs the export dialog as a user does: picks the option, the destination, and clicks Save Data.</summary>
+    internal static class ExportRun
+    {
+        public static OLMExportOptions Start(string[] sources, string option, string destination, MessageBoxWatcher watcher, Action<OLMExportOptions> setUp = null)
+        {
+            var form = Program.CreateExportForm(sources);
+            form.Show();
+            var list = Private.Get<BrightIdeasSoftware.FastObjectListView>(form, "objectListView1");
+            list.Items.Cast<BrightIdeasSoftware.OLVListItem>().Single(i => ((ExportDataOption)i.RowObject).ExportOption == option).Checked = true;
+            Private.Set(form, "destinationPath", destination);
+            setUp?.Invoke(form);
+            Private.Get<Button>(form, "SaveMailboxBtn").PerformClick();
+            return form;
+        }
+
+        /// <summary>Pumps the dialog's messages until the run has ended (completion message or closed form).</summary>
+        public static void WaitForEnd(OLMExportOptions form, MessageBoxWatcher watcher)
+        {
+            var deadline = DateTime.Now.AddSeconds(120);
+            while (!form.IsDisposed && !watcher.Saw("File Conversion process has been completed"))
+            {
+                Assert.True(DateTime.Now < deadline, "the export run did not end");
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            Application.DoEvents();
+        }
+
+        public static void Run(string[] sources, string option, string destination, Action<OLMExportOptions> setUp = null)
+        {
+            using (var watcher = new MessageBoxWatcher())
+            {
+                var form = Start(sources, option, destination, watcher, setUp);
+                WaitForEnd(form, watcher);
+                Assert.Equal("Conversion process has been completed", Private.Get<Label>(form, "toolStripStatusL1").Text);
+                Assert.Equal("Exit", Private.Get<Button>(form, "button3").Text);
+                Assert.True(Private.Get<Button>(form, "SaveMailboxBtn").Enabled);
+                form.Dispose();
+            }
+        }
+    }
+
     /// <summary>Closes every message box the program opens, as a user would, and keeps its texts.</summary>
     internal class MessageBoxWatcher : IDisposable
     {
@@ -120,6 +163,12 @@ namespace PritaTra.Tests
                 }
                 Thread.Sleep(50);
             }
+        }
+
+        public bool Saw(string text)
+        {
+            lock (Texts)
+                return Texts.Any(t => t.Contains(text));
         }
 
         public void Dispose()
