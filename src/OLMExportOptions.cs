@@ -968,7 +968,8 @@ namespace PritaTra
                             || export_mode == "eml"
                             || export_mode == "emlx"
                             || export_mode == "html"
-                            || export_mode == "mhtml")
+                            || export_mode == "mhtml"
+                            || export_mode == "tgz")
                         {
                             foreach (OLMFolderInfo item in olmfolderInfo)
                             {
@@ -995,8 +996,10 @@ namespace PritaTra
 
                                             // Output goes to destination\store name\folder path,
                                             // with colons and spaces removed from the folder part.
-                                            // One directory is created per exported folder.
-                                            string savepath = PathCombine(destinationPath, DestinationStoreName);
+                                            // One directory is created per exported folder. The tgz
+                                            // mode writes its .eml files under tempPath first and
+                                            // packs them after the last folder.
+                                            string savepath = PathCombine(export_mode == "tgz" ? PathCombine(tempPath, "ZimbraExport") : destinationPath, DestinationStoreName);
                                             savepath = PathCombine(savepath, GetValidFileName(path));
 
                                             if (File.Exists(savepath) == false)
@@ -1144,7 +1147,7 @@ namespace PritaTra
                                                                 i++;
                                                                 SaveLog.saved_message_count = i;
                                                             }
-                                                            else if (export_mode == "eml")
+                                                            else if (export_mode == "eml" || export_mode == "tgz")
                                                             {
                                                                 saveFilepath = PathCombine(savepath, fileName + "-" + i.ToString() + ".eml");
 
@@ -1291,6 +1294,14 @@ namespace PritaTra
                                         break;
                                     }
                                 }
+                            }
+                            // The tgz mode packs what it wrote into destination\store name.tgz,
+                            // one entry per message under its folder path.
+                            string tgzStorePath = PathCombine(PathCombine(tempPath, "ZimbraExport"), DestinationStoreName);
+                            if (export_mode == "tgz" && Directory.Exists(tgzStorePath))
+                            {
+                                new SevenZipCompressor().CompressDirectory(tgzStorePath, PathCombine(destinationPath, DestinationStoreName + ".tgz"));
+                                olmreader.RecursiveDelete(new DirectoryInfo(tgzStorePath));
                             }
 
                         }
@@ -1630,8 +1641,6 @@ namespace PritaTra
 
             ExportDataOption exfList = (ExportDataOption)selectedObject;
 
-            // The "tgz" option sets a mode that none of the worker branches handles, so choosing
-            // it exports nothing.
             export_mode = exfList.ExportOption.ToLower();
             if (export_mode == "pst")
             {

@@ -1,11 +1,13 @@
 // Stand-in for SevenZipSharp (namespace SevenZip), which NuGet does not serve here and whose native
-// 7z.dll is Windows-only. It reads .tgz/.tar/.zip archives through SharpCompress and has only the
-// members this program calls.
+// 7z.dll is Windows-only. It reads .tgz/.tar/.zip archives and writes .tgz archives through
+// SharpCompress, and has only the members this program calls.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using SharpCompress.Common;
 using SharpCompress.Readers;
+using SharpCompress.Writers;
 
 namespace SevenZip
 {
@@ -66,6 +68,20 @@ namespace SevenZip
 
         public void Dispose()
         {
+        }
+    }
+
+    public class SevenZipCompressor
+    {
+        /// <summary>Writes the files under directory, with paths relative to it, into a gzip'd tar.</summary>
+        public void CompressDirectory(string directory, string archiveName)
+        {
+            using (var stream = File.Create(archiveName))
+            using (var writer = WriterFactory.Open(stream, ArchiveType.Tar, new WriterOptions(CompressionType.GZip)))
+            {
+                foreach (string file in Directory.GetFiles(directory, "*", SearchOption.AllDirectories))
+                    writer.Write(file.Substring(directory.Length).TrimStart('/', '\\').Replace('\\', '/'), file);
+            }
         }
     }
 }

@@ -9,6 +9,9 @@ using SharpCompress.Common;
 using SharpCompress.Writers;
 using Xunit;
 
+// The dialogs share one display and their message boxes are told apart by text only: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace PritaTra.Tests
 {
     /// <summary>Writes a small Zimbra export, as a folder and as a .tgz of the same files.</summary>
