@@ -380,10 +380,11 @@ namespace PritaTra
                     {
                         folderPath = "Inbox\\" + folderPath;
                     }
-                    // A "/" is turned into a space before splitting, so it stays part of the
-                    // folder name instead of creating a new level. Brackets are dropped from
-                    // names.
-                    folderPath = folderPath.Replace("/", " ");
+                    // Where "/" is not the platform's path separator, a "/" is turned into a
+                    // space before splitting, so it stays part of the folder name instead of
+                    // creating a new level. Brackets are dropped from names.
+                    if (Path.DirectorySeparatorChar != '/')
+                        folderPath = folderPath.Replace("/", " ");
                     folderPath = folderPath.Replace("[", "");
                     folderPath = folderPath.Replace("]", "");
                     folderLink = "";

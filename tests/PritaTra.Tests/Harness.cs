@@ -110,12 +110,12 @@ namespace PritaTra.Tests
         }
 
         /// <summary>Pumps the dialog's messages until the run has ended (completion message or closed form).</summary>
-        public static void WaitForEnd(OLMExportOptions form, MessageBoxWatcher watcher)
+        public static void WaitForEnd(Form form, MessageBoxWatcher watcher)
         {
             var deadline = DateTime.Now.AddSeconds(120);
             while (!form.IsDisposed && !watcher.Saw("File Conversion process has been completed"))
             {
-                Assert.True(DateTime.Now < deadline, "the export run did not end");
+                Assert.True(DateTime.Now < deadline, "the run did not end");
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
