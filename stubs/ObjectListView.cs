@@ -120,6 +120,17 @@ namespace BrightIdeasSoftware
             return Items.Count;
         }
 
+        /// <summary>
+        /// Like the virtual list it stands in for, which draws its rows from their objects, the
+        /// rows show their objects' current values again when the list is enabled again.
+        /// </summary>
+        protected override void OnEnabledChanged(EventArgs e)
+        {
+            foreach (OLVListItem item in Items)
+                FillItem(item);
+            base.OnEnabledChanged(e);
+        }
+
         protected override void OnItemChecked(ItemCheckedEventArgs e)
         {
             if (settingCheck)

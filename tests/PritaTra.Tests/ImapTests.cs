@@ -82,6 +82,8 @@ namespace PritaTra.Tests
                 ExportRun.WaitForEnd(form, watcher);
                 Assert.Equal("Completed", button.Text);
                 Assert.All(form.sourceFileListData, s => Assert.Equal("Completed", s.Status));
+                var list = Private.Get<BrightIdeasSoftware.FastObjectListView>(form, "objectListView1");
+                Assert.All(list.Items.Cast<ListViewItem>(), item => Assert.Equal("Completed", item.SubItems[2].Text));
                 return form;
             }
         }
