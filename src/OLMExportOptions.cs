@@ -971,6 +971,9 @@ namespace PritaTra
                             || export_mode == "mhtml"
                             || export_mode == "tgz")
                         {
+                            // The tgz mode writes its .eml files here first and packs them after
+                            // the last folder.
+                            string tgzStorePath = PathCombine(PathCombine(tempPath, "ZimbraExport"), DestinationStoreName);
                             foreach (OLMFolderInfo item in olmfolderInfo)
                             {
                                 if (item.TreeNode != null)
@@ -996,10 +999,8 @@ namespace PritaTra
 
                                             // Output goes to destination\store name\folder path,
                                             // with colons and spaces removed from the folder part.
-                                            // One directory is created per exported folder. The tgz
-                                            // mode writes its .eml files under tempPath first and
-                                            // packs them after the last folder.
-                                            string savepath = PathCombine(export_mode == "tgz" ? PathCombine(tempPath, "ZimbraExport") : destinationPath, DestinationStoreName);
+                                            // One directory is created per exported folder.
+                                            string savepath = export_mode == "tgz" ? tgzStorePath : PathCombine(destinationPath, DestinationStoreName);
                                             savepath = PathCombine(savepath, GetValidFileName(path));
 
                                             if (File.Exists(savepath) == false)
@@ -1297,7 +1298,6 @@ namespace PritaTra
                             }
                             // The tgz mode packs what it wrote into destination\store name.tgz,
                             // one entry per message under its folder path.
-                            string tgzStorePath = PathCombine(PathCombine(tempPath, "ZimbraExport"), DestinationStoreName);
                             if (export_mode == "tgz" && Directory.Exists(tgzStorePath))
                             {
                                 new SevenZipCompressor().CompressDirectory(tgzStorePath, PathCombine(destinationPath, DestinationStoreName + ".tgz"));
