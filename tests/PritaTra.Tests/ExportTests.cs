@@ -25,7 +25,9 @@ namespace PritaTra.Tests
         {
             using (var export = SampleExport.Standard())
             {
-                string destination = Export(export, "EML");
+                string destination = export.NewFolder("out");
+                string[] saveItems = ExportRun.Run(new[] { export.WriteTgz() }, "EML", destination);
+                Assert.Equal(new[] { "/Inbox 3", "/Inbox/Work 2", "/Contacts 1", "/Calendar 1" }, saveItems.Select(r => r.Replace('\\', '/')));
                 Assert.Equal(new[] {
                     "mailbox/Calendar/0007-Meeting-0.eml", "mailbox/Contacts/0006-Carol-0.eml",
                     "mailbox/Inbox/0001-Hello-0.eml", "mailbox/Inbox/0002-Report-1.eml", "mailbox/Inbox/0003-News-2.eml",

@@ -109,11 +109,14 @@ namespace PritaTra.Tests
             return form;
         }
 
-        /// <summary>Pumps the dialog's messages until the run has ended (completion message or closed form).</summary>
-        public static void WaitForEnd(Form form, MessageBoxWatcher watcher)
+        /// <summary>
+        /// Pumps the dialog's messages until the run has ended: the form closed, or the completion
+        /// message seen and the controls reset (Mono may run the worker's last Invoke calls late).
+        /// </summary>
+        public static void WaitForEnd(Form form, MessageBoxWatcher watcher, Func<bool> reset = null)
         {
             var deadline = DateTime.Now.AddSeconds(120);
-            while (!form.IsDisposed && !watcher.Saw("File Conversion process has been completed"))
+            while (!form.IsDisposed && !(watcher.Saw("File Conversion process has been completed") && (reset == null || reset())))
             {
                 Assert.True(DateTime.Now < deadline, "the run did not end");
                 Application.DoEvents();
@@ -122,16 +125,20 @@ namespace PritaTra.Tests
             Application.DoEvents();
         }
 
-        public static void Run(string[] sources, string option, string destination, Action<OLMExportOptions> setUp = null)
+        /// <summary>Runs an export to its end and gives the "Save Items" rows (folder path and count).</summary>
+        public static string[] Run(string[] sources, string option, string destination, Action<OLMExportOptions> setUp = null)
         {
             using (var watcher = new MessageBoxWatcher())
             {
-                var form = Start(sources, option, destination, watcher, setUp);
-                WaitForEnd(form, watcher);
-                Assert.Equal("Conversion process has been completed", Private.Get<Label>(form, "toolStripStatusL1").Text);
-                Assert.Equal("Exit", Private.Get<Button>(form, "button3").Text);
-                Assert.True(Private.Get<Button>(form, "SaveMailboxBtn").Enabled);
-                form.Dispose();
+                using (var form = Start(sources, option, destination, watcher, setUp))
+                {
+                    var status = Private.Get<Label>(form, "toolStripStatusL1");
+                    var exit = Private.Get<Button>(form, "button3");
+                    var save = Private.Get<Button>(form, "SaveMailboxBtn");
+                    WaitForEnd(form, watcher, () => save.Enabled && exit.Text == "Exit" && status.Text == "Conversion process has been completed");
+                    return Private.Get<BrightIdeasSoftware.FastObjectListView>(form, "fastObjectListView1").Items.Cast<ListViewItem>()
+                        .Select(row => row.Text + " " + row.SubItems[1].Text).ToArray();
+                }
             }
         }
     }

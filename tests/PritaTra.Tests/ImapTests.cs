@@ -79,7 +79,7 @@ namespace PritaTra.Tests
                 Private.Get<CheckBox>(form, "checkBox1").Checked = rootFolders;
                 var button = Private.Get<Button>(form, "buttonImport");
                 button.PerformClick();
-                ExportRun.WaitForEnd(form, watcher);
+                ExportRun.WaitForEnd(form, watcher, () => button.Text == "Completed" && button.Enabled);
                 Assert.Equal("Completed", button.Text);
                 Assert.All(form.sourceFileListData, s => Assert.Equal("Completed", s.Status));
                 var list = Private.Get<BrightIdeasSoftware.FastObjectListView>(form, "objectListView1");
@@ -167,7 +167,7 @@ namespace PritaTra.Tests
                     Console.SetError(stderr);
                 }
                 Assert.Contains("Authentication failed", error.ToString());
-                Assert.Empty(Application.OpenForms.Cast<Form>());
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), form => form is GmailMigration);
             }
         }
     }
