@@ -34,5 +34,23 @@ namespace PritaTra.Tests
                 Assert.False(Private.Get<System.Windows.Forms.CheckBox>(form, "mergeMbox").Enabled);
             }
         }
+    
+        [Fact]
+        public void SaveWithoutDestinationAsksForOneAndExitCloses()
+        {
+            using (var export = SampleExport.Standard())
+            using (var watcher = new MessageBoxWatcher())
+            using (var form = Program.CreateExportForm(new[] { export.WriteTgz() }))
+            {
+                form.Show();
+                Private.Get<System.Windows.Forms.Button>(form, "SaveMailboxBtn").PerformClick();
+                Assert.True(watcher.Saw("Please select destination path"));
+                Assert.Equal("Save Data", Private.Get<System.Windows.Forms.Button>(form, "SaveMailboxBtn").Text);
+                Assert.True(Private.Get<System.Windows.Forms.Button>(form, "SaveMailboxBtn").Enabled);
+
+                Private.Get<System.Windows.Forms.Button>(form, "button3").PerformClick();
+                Assert.True(form.IsDisposed);
+            }
+        }
     }
 }
