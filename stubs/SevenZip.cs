@@ -58,7 +58,7 @@ namespace SevenZip
         private void ForEachEntry(Action<IReader, int> action)
         {
             using (var stream = File.OpenRead(archivePath))
-            using (var reader = ReaderFactory.Open(stream))
+            using (var reader = ReaderFactory.OpenReader(stream))
             {
                 int index = 0;
                 while (reader.MoveToNextEntry())
@@ -77,7 +77,7 @@ namespace SevenZip
         public void CompressDirectory(string directory, string archiveName)
         {
             using (var stream = File.Create(archiveName))
-            using (var writer = WriterFactory.Open(stream, ArchiveType.Tar, new WriterOptions(CompressionType.GZip)))
+            using (var writer = WriterFactory.OpenWriter(stream, ArchiveType.Tar, new WriterOptions(CompressionType.GZip)))
             {
                 foreach (string file in Directory.GetFiles(directory, "*", SearchOption.AllDirectories))
                     writer.Write(file.Substring(directory.Length).TrimStart('/', '\\').Replace('\\', '/'), file);

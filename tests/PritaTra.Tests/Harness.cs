@@ -62,7 +62,7 @@ namespace PritaTra.Tests
             string path = Path.Combine(Root, name);
             Directory.CreateDirectory(Root);
             using (var stream = File.Create(path))
-            using (var writer = WriterFactory.Open(stream, ArchiveType.Tar, new WriterOptions(CompressionType.GZip)))
+            using (var writer = WriterFactory.OpenWriter(stream, ArchiveType.Tar, new WriterOptions(CompressionType.GZip)))
             {
                 foreach (var file in Files)
                     writer.Write(file.Key, new MemoryStream(System.Text.Encoding.UTF8.GetBytes(file.Value)), DateTime.Now);

@@ -19,18 +19,21 @@ namespace PritaTra.Tests
         }
 
         [Fact]
-        public void TgzAndFolderGiveTheSameFoldersAndItems()
+        public void TgzPaxTgzAndFolderGiveTheSameFoldersAndItems()
         {
             using (var export = SampleExport.Standard())
             {
+                export.Files["Inbox/0004-" + new string('x', 110) + ".eml"] = export.Files["Inbox/0003-News.eml"];
+                string pax = System.IO.Path.Combine(export.NewFolder("pax"), "mailbox.tgz");
+                string folder = export.WriteFolder();
+                System.Diagnostics.Process.Start("tar", $"czf {pax} --format=posix -C {folder} .").WaitForExit();
                 var tree = new TreeView();
-                var sources = Program.LoadSources(new[] { export.WriteTgz(), export.WriteFolder() }, tree);
-                Assert.Equal(new[] { "mailbox", "mailbox" }, sources.Select(s => s.FileName));
-                Assert.NotNull(sources[0].zipfile);
-                Assert.True(sources[1].isFolderSelectionOption);
+                var sources = Program.LoadSources(new[] { export.WriteTgz(), pax, folder }, tree);
+                Assert.Equal(new[] { "mailbox", "mailbox", "mailbox" }, sources.Select(s => s.FileName));
+                Assert.NotNull(sources[1].zipfile);
+                Assert.True(sources[2].isFolderSelectionOption);
                 var expected = new[] { "/Calendar", "/Contacts", "/Inbox", "/Inbox/Work" };
-                Assert.Equal(expected, MailboxFolders(sources[0]));
-                Assert.Equal(expected, MailboxFolders(sources[1]));
+                Assert.All(sources, source => Assert.Equal(expected, MailboxFolders(source)));
                 Assert.All(sources.SelectMany(s => s.olmfolderInfo), f => Assert.True(f.TreeNode.Checked));
                 Assert.Equal("Work", sources[0].olmfolderInfo.Single(f => f.FolderPath == "Inbox/Work").TreeNode.Text);
 
