@@ -366,19 +366,20 @@ namespace PritaTra
                 // Only the upper-case form "INBOX" is rewritten to "Inbox". Other spellings pass
                 // through unchanged.
                 folderPath = folderPath.Replace("INBOX", "Inbox");
+                string sourcePath = folderPath;
                 ImapFolderInfo folderInfo = null;
                 string folderLink = "";
                 bool retry = true;
                 // Any failure while creating a path segment sets prefixInbox and restarts the
                 // whole path under Inbox. prefixInbox is a field, so every later folder in the run
                 // is also nested under Inbox. After five failures, later failures no longer
-                // restart the loop.
+                // restart the loop, and a segment that could not be created is left out.
                 while (retry)
                 {
                     retry = false;
                     if (prefixInbox)
                     {
-                        folderPath = "Inbox\\" + folderPath;
+                        folderPath = "Inbox\\" + sourcePath;
                     }
                     // Where "/" is not the platform's path separator, a "/" is turned into a
                     // space before splitting, so it stays part of the folder name instead of
@@ -406,15 +407,14 @@ namespace PritaTra
                                     // Parents are created before children. Each segment is joined
                                     // to the previous one with the server's delimiter, so a path
                                     // like "Inbox\Work" becomes "Inbox" and then "Inbox" +
-                                    // delimiter + "Work".
-                                    folderLink += str;
-
-                                    if (!imap_client.ExistFolder(folderLink))
+                                    // delimiter + "Work". A segment joins folderLink once it
+                                    // exists.
+                                    if (!imap_client.ExistFolder(folderLink + str))
                                     {
-                                        imap_client.CreateFolder(folderLink);
+                                        imap_client.CreateFolder(folderLink + str);
                                     }
 
-                                    folderLink += imap_client.Delimiter;
+                                    folderLink += str + imap_client.Delimiter;
                                 }
                             }
                             catch (Exception)

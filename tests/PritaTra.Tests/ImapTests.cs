@@ -58,6 +58,12 @@ namespace PritaTra.Tests
             }
         }
 
+        private static string[] Folders()
+        {
+            using (var client = Connect())
+                return client.GetFolders(client.PersonalNamespaces[0]).Select(f => f.FullName).OrderBy(f => f).ToArray();
+        }
+
         private static SampleExport Mailbox(int inbox = 2)
         {
             var export = new SampleExport();
@@ -115,6 +121,19 @@ namespace PritaTra.Tests
                 Assert.Equal(2, Count("alice@example.com/Inbox"));
                 Assert.Equal(1, Count("alice@example.com/Inbox/Work"));
                 Assert.Equal(1, Count("alice@example.com/Sent"));
+            }
+        }
+
+        [Fact]
+        public void AFolderTheServerCannotCreateGoesUnderASingleInbox()
+        {
+            using (var alice = Mailbox())
+            {
+                // dovecot's maildir refuses "tmp" as a folder name, at the root and under Inbox
+                alice.Files["tmp/0300-Scratch.eml"] = SampleExport.Mail("Scratch");
+                Import(new[] { alice.WriteFolder() }, rootFolders: true).Dispose();
+                Assert.Equal(new[] { "INBOX", "INBOX/Work", "Sent" }, Folders());
+                Assert.Equal(3, Count("INBOX"));
             }
         }
 
