@@ -328,7 +328,8 @@ namespace PritaTra
 			try
 			{
 				// The message is written to a temp .eml file because the append takes a file path.
-				// It is uploaded into whichever IMAP folder is currently selected.
+				// It is uploaded into whichever IMAP folder is currently selected. A refused upload
+				// marks the source "Failed"; the temp file is deleted either way.
 				string text = PathCombine(tempPath, "temp_" + GetFormNumber() + ".eml");
 				message.Save(text, SaveOptions.DefaultEml);
 				try
@@ -337,11 +338,12 @@ namespace PritaTra
 					{
 						imap_client.AppendMessage(imap_client.CurrentFolder.Name, text);
 					}
-					File.Delete(text);
 				}
 				catch (Exception)
 				{
+					CurrentSource.Status = "Failed";
 				}
+				File.Delete(text);
 			}
 			catch (Exception)
 			{
@@ -903,9 +905,12 @@ namespace PritaTra
 						{
 						}
 					}
-					// Marked completed even if some folders or messages failed, because those
-					// errors are swallowed above.
-					source.Status = "Completed";
+					// Marked completed unless a message upload failed; folder errors are
+					// swallowed above.
+					if (source.Status != "Failed")
+					{
+						source.Status = "Completed";
+					}
 				}
 				if (buttonImport.InvokeRequired)
 				{
@@ -916,7 +921,7 @@ namespace PritaTra
 						objectListView1.Enabled = true;
 						progressBar1.Value = 0;
 						buttonImport.Text = "Completed";
-						DisplayMessage("Saving process has been completed successfully");
+						DisplayMessage(sourceFileListData.Any(s => s.Status == "Failed") ? "Saving process has been completed with errors" : "Saving process has been completed successfully");
 					});
 				}
 				else

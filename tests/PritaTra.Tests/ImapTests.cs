@@ -75,7 +75,7 @@ namespace PritaTra.Tests
             return export;
         }
 
-        private static GmailMigration Import(string[] sources, bool rootFolders)
+        private static GmailMigration Import(string[] sources, bool rootFolders, string status = "Completed")
         {
             ResetAccount();
             using (var watcher = new MessageBoxWatcher())
@@ -87,9 +87,10 @@ namespace PritaTra.Tests
                 button.PerformClick();
                 ExportRun.WaitForEnd(form, watcher, () => button.Text == "Completed" && button.Enabled);
                 Assert.Equal("Completed", button.Text);
-                Assert.All(form.sourceFileListData, s => Assert.Equal("Completed", s.Status));
+                Assert.All(form.sourceFileListData, s => Assert.Equal(status, s.Status));
                 var list = Private.Get<BrightIdeasSoftware.FastObjectListView>(form, "objectListView1");
-                Assert.All(list.Items.Cast<ListViewItem>(), item => Assert.Equal("Completed", item.SubItems[2].Text));
+                Assert.All(list.Items.Cast<ListViewItem>(), item => Assert.Equal(status, item.SubItems[2].Text));
+                Assert.EndsWith(status == "Failed" ? "with errors" : "successfully", Private.Get<Label>(form, "labelStatus").Text);
                 return form;
             }
         }
@@ -134,6 +135,23 @@ namespace PritaTra.Tests
                 Import(new[] { alice.WriteFolder() }, rootFolders: true).Dispose();
                 Assert.Equal(new[] { "INBOX", "INBOX/Work", "Sent" }, Folders());
                 Assert.Equal(3, Count("INBOX"));
+            }
+        }
+
+        [Fact]
+        public void AMessageTheServerRefusesMarksItsSourceFailed()
+        {
+            using (var alice = Mailbox())
+            {
+                // the local server refuses a message over 1 MB
+                alice.Files["Inbox/0002-Big.eml"] = SampleExport.Mail("Big", string.Join("\r\n", Enumerable.Repeat(new string('x', 70), 20000)));
+                string tempPath = Path.Combine(Path.GetTempPath(), "PritaTra");
+                foreach (string file in Directory.Exists(tempPath) ? Directory.GetFiles(tempPath, "temp_*.eml") : new string[0])
+                    File.Delete(file);
+                Import(new[] { alice.WriteTgz("alice@example.com.tgz") }, rootFolders: true, status: "Failed").Dispose();
+                Assert.Equal(2, Count("INBOX"));
+                Assert.Equal(1, Count("Sent"));
+                Assert.Empty(Directory.GetFiles(tempPath, "temp_*.eml"));
             }
         }
 
