@@ -829,81 +829,102 @@ namespace PritaTra
                                                 int imacount = 0;
                                                 foreach (xFileInfo xFileItem in FileList)
                                                 {
-                                                    ArchiveFileInfo archiveFileInfo = xFileItem.entry;
-                                                    string emlExportPath = "";
-                                                    MapiMessage message = null;
-                                                    if (CurrentSource.isFolderSelectionOption == true || CurrentSource.isFiletoFolderOption == true)
+                                                    // A failure on one message is swallowed, so the rest of
+                                                    // the folder still exports.
+                                                    try
                                                     {
-                                                        message = olmreader.ExtractZimbraMessage(xFileItem.FilePath, out emlExportPath);
+                                                        ArchiveFileInfo archiveFileInfo = xFileItem.entry;
+                                                        string emlExportPath = "";
+                                                        MapiMessage message = null;
+                                                        if (CurrentSource.isFolderSelectionOption == true || CurrentSource.isFiletoFolderOption == true)
+                                                        {
+                                                            message = olmreader.ExtractZimbraMessage(xFileItem.FilePath, out emlExportPath);
 
-                                                        // emlExportPath is replaced with the source file
-                                                        // path for disk sources. The file name used for
-                                                        // output then comes from the original item.
-                                                        emlExportPath = xFileItem.FilePath;
-                                                    }
-                                                    else
-                                                    {
-                                                        message = olmreader.ExtractZimbraMessage(archiveFileInfo, archiveFileInfo.FileName, out emlExportPath);
-                                                    }                                                    
-                                                    if (SoftwareAs.ToLower() != "full")
-                                                    {
-                                                        // i counts saved messages only, so the trial edition
-                                                        // stops after 30 have been saved in this folder (i
-                                                        // runs 0..29). The check comes after the message has
-                                                        // been extracted, so a 31st message is read but not
-                                                        // stored.
-                                                        if (i > 29)
-                                                        {
-                                                            break;
+                                                            // emlExportPath is replaced with the source file
+                                                            // path for disk sources. The file name used for
+                                                            // output then comes from the original item.
+                                                            emlExportPath = xFileItem.FilePath;
                                                         }
-                                                    }
-                                                    imacount = imacount + 1;
-                                                    // The size check runs only once imacount passes 30,
-                                                    // and imacount is reset to 0 after each check. So
-                                                    // the PST file is measured about once every 31
-                                                    // messages, and a split file can grow past
-                                                    // maxsizeofPST by up to that many messages before a
-                                                    // new file is started.
-                                                    if (pMode.Checked && maxsizeofPST != 0 && maxsizeofPST > 0 && imacount > 30)
-                                                    {
-                                                        try
+                                                        else
                                                         {
-                                                            // GetFileSize returns 0 when the file cannot be
-                                                            // read. In that case the limit is never reached and
-                                                            // no new file is started.
-                                                            long PSTSize = GetFileSize(pstpath);
-                                                            if (PSTSize >= maxsizeofPST)
+                                                            message = olmreader.ExtractZimbraMessage(archiveFileInfo, archiveFileInfo.FileName, out emlExportPath);
+                                                        }                                                    
+                                                        if (SoftwareAs.ToLower() != "full")
+                                                        {
+                                                            // i counts saved messages only, so the trial edition
+                                                            // stops after 30 have been saved in this folder (i
+                                                            // runs 0..29). The check comes after the message has
+                                                            // been extracted, so a 31st message is read but not
+                                                            // stored.
+                                                            if (i > 29)
                                                             {
-                                                                // The current store is disposed before the next file
-                                                                // is created, because pst holds only one store at a
-                                                                // time. The folder path is then rebuilt in the new
-                                                                // file so this folder's remaining messages keep the
-                                                                // same place in the tree.
-                                                                ReleaseStore();
-                                                                CreatePST(getPSTPath(destinationPath), DestinationStoreName);
-                                                                AddFolder(path, "");
-                                                                currentFolder = initFolder(path.ToString());
+                                                                break;
                                                             }
                                                         }
-                                                        catch { }
-                                                        imacount = 0;
-                                                    }
-                                                    if (message != null)
-                                                    {
-                                                        // Messages are added to whichever folder initFolder
-                                                        // resolved. After a split, that is the matching
-                                                        // folder in the new file.
-                                                        currentFolder.AddMessage(message);
-                                                    
-                                                        i++;
-                                                        SaveLog.saved_message_count = i;
-                                                        if (label1.InvokeRequired)
+                                                        imacount = imacount + 1;
+                                                        // The size check runs only once imacount passes 30,
+                                                        // and imacount is reset to 0 after each check. So
+                                                        // the PST file is measured about once every 31
+                                                        // messages, and a split file can grow past
+                                                        // maxsizeofPST by up to that many messages before a
+                                                        // new file is started.
+                                                        if (pMode.Checked && maxsizeofPST != 0 && maxsizeofPST > 0 && imacount > 30)
                                                         {
-                                                            label1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
+                                                            try
+                                                            {
+                                                                // GetFileSize returns 0 when the file cannot be
+                                                                // read. In that case the limit is never reached and
+                                                                // no new file is started.
+                                                                long PSTSize = GetFileSize(pstpath);
+                                                                if (PSTSize >= maxsizeofPST)
+                                                                {
+                                                                    // The current store is disposed before the next file
+                                                                    // is created, because pst holds only one store at a
+                                                                    // time. The folder path is then rebuilt in the new
+                                                                    // file so this folder's remaining messages keep the
+                                                                    // same place in the tree.
+                                                                    ReleaseStore();
+                                                                    CreatePST(getPSTPath(destinationPath), DestinationStoreName);
+                                                                    AddFolder(path, "");
+                                                                    currentFolder = initFolder(path.ToString());
+                                                                }
+                                                            }
+                                                            catch { }
+                                                            imacount = 0;
+                                                        }
+                                                        if (message != null)
+                                                        {
+                                                            // Messages are added to whichever folder initFolder
+                                                            // resolved. After a split, that is the matching
+                                                            // folder in the new file.
+                                                            currentFolder.AddMessage(message);
+                                                    
+                                                            i++;
+                                                            SaveLog.saved_message_count = i;
+                                                            if (label1.InvokeRequired)
+                                                            {
+                                                                label1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
+                                                                {
+                                                                    try
+                                                                    {
+                                                                        progressBar1.Value = i;
+                                                                        if (message.Subject != null)
+                                                                        {
+                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+
+                                                                            if (SaveLog != null)
+                                                                            {
+                                                                                this.fastObjectListView1.RefreshObject(SaveLog);
+                                                                            }
+                                                                        }
+                                                                    }
+                                                                    catch { }
+                                                                });
+                                                            }
+                                                            else
                                                             {
                                                                 try
                                                                 {
-                                                                    progressBar1.Value = i;
                                                                     if (message.Subject != null)
                                                                     {
                                                                         toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
@@ -915,25 +936,10 @@ namespace PritaTra
                                                                     }
                                                                 }
                                                                 catch { }
-                                                            });
-                                                        }
-                                                        else
-                                                        {
-                                                            try
-                                                            {
-                                                                if (message.Subject != null)
-                                                                {
-                                                                    toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
-
-                                                                    if (SaveLog != null)
-                                                                    {
-                                                                        this.fastObjectListView1.RefreshObject(SaveLog);
-                                                                    }
-                                                                }
                                                             }
-                                                            catch { }
                                                         }
                                                     }
+                                                    catch { }
                                                     if (cancel_process == true)
                                                     {
                                                         break;

@@ -33,6 +33,20 @@ namespace PritaTra.Tests
         }
 
         [Fact]
+        public void PstKeepsTheRestOfAFolderPastAnItemThatCannotBeRead()
+        {
+            using (var export = new SampleExport())
+            {
+                export.Files["Inbox/0001-Empty.eml"] = "";
+                export.Files["Inbox/0002-Hello.eml"] = SampleExport.Mail("Hello");
+                string destination = export.NewFolder("out");
+                ExportRun.Run(new[] { export.WriteFolder() }, "PST", destination);
+                using (var pst = PersonalStorage.FromFile(Path.Combine(destination, "mailbox.pst"), false))
+                    Assert.Equal(1, pst.RootFolder.EnumerateFolders().Single(f => f.DisplayName == "Inbox").ContentCount);
+            }
+        }
+
+        [Fact]
         public void GetPstPathNumbersSplitFilesAndAvoidsExistingOnes()
         {
             using (var export = SampleExport.Standard())
