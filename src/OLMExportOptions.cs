@@ -1123,7 +1123,8 @@ namespace PritaTra
                                                             // Drops the extension text (every occurrence of it
                                                             // in the name) and removes the characters Windows
                                                             // forbids in file names.
-                                                            fileName = fileName.Replace(Path.GetExtension(fileName), "");
+                                                            if (Path.HasExtension(fileName))
+                                                                fileName = fileName.Replace(Path.GetExtension(fileName), "");
                                                             fileName = fileName.Replace(":", "");
                                                             fileName = fileName.Replace("<", "");
                                                             fileName = fileName.Replace(">", "");
