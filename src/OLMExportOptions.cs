@@ -228,6 +228,18 @@ namespace PritaTra
 
                 System.ComponentModel.BackgroundWorker bw = new System.ComponentModel.BackgroundWorker();
                 bw.DoWork += new DoWorkEventHandler(bw_DoWorkSaveMailbox);
+                // A run that stops on an error (the PST or the merged MBOX cannot be written)
+                // resets the controls and shows the error.
+                bw.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
+                {
+                    if (args.Error == null)
+                        return;
+                    this.progressBar1.Value = 0;
+                    button3.Text = "Exit";
+                    toolStripStatusL1.Text = args.Error.Message;
+                    SaveMailboxBtn.Enabled = true;
+                    MessageBox.Show(args.Error.Message, pd.pd_title);
+                };
                 bw.RunWorkerAsync();
             }
         }
