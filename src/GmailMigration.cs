@@ -159,29 +159,27 @@ namespace PritaTra
 					try
 					{
 						item.Status = "Pending";
-						bool flag = false;
-						string text = item.FileName;
-						string[] array = text.Split(new char[1] { '@' });
-						if (array.Count() > 1)
+						bool matched = false;
+						string localPart = item.FileName;
+						string[] fileNameParts = localPart.Split(new char[1] { '@' });
+						if (fileNameParts.Count() > 1)
 						{
-							text = array[0];
+							localPart = fileNameParts[0];
 						}
-						List<string>.Enumerator enumerator = MailBoxList.GetEnumerator();
-						while (enumerator.MoveNext())
+						foreach (string mailBox in MailBoxList)
 						{
-							string current = enumerator.Current;
 							try
 							{
-								string text2 = "";
-								string[] array2 = current.Split(new char[1] { '@' });
-								if (array2.Count() > 1)
+								string mailBoxLocalPart = "";
+								string[] mailBoxParts = mailBox.Split(new char[1] { '@' });
+								if (mailBoxParts.Count() > 1)
 								{
-									text2 = array2[0];
+									mailBoxLocalPart = mailBoxParts[0];
 								}
-								if (text.ToLower() == text2.ToLower())
+								if (localPart.ToLower() == mailBoxLocalPart.ToLower())
 								{
-									flag = true;
-									item.Mailbox = current;
+									matched = true;
+									item.Mailbox = mailBox;
 									break;
 								}
 							}
@@ -189,7 +187,7 @@ namespace PritaTra
 							{
 							}
 						}
-						if (!flag)
+						if (!matched)
 						{
 							item.Mailbox = defaultusername;
 						}
@@ -214,35 +212,35 @@ namespace PritaTra
 		{
 			try
 			{
-				foreach (sourceFileList sourceFileListDatum in sourceFileListData)
+				foreach (sourceFileList item in sourceFileListData)
 				{
-                    if (!string.IsNullOrEmpty(sourceFileListDatum.Mailbox))
+                    if (!string.IsNullOrEmpty(item.Mailbox))
 					{
 						continue;
 					}
 					try
 					{
-						bool flag = false;
-						string text = sourceFileListDatum.FileName;
-						string[] array = text.Split(new char[1] { '@' });
-						if (array.Count() > 1)
+						bool matched = false;
+						string localPart = item.FileName;
+						string[] fileNameParts = localPart.Split(new char[1] { '@' });
+						if (fileNameParts.Count() > 1)
 						{
-							text = array[0];
+							localPart = fileNameParts[0];
 						}
 						foreach (string mailBox in MailBoxList)
 						{
 							try
 							{
-								string text2 = "";
-								string[] array2 = mailBox.Split(new char[1] { '@' });
-								if (array2.Count() > 1)
+								string mailBoxLocalPart = "";
+								string[] mailBoxParts = mailBox.Split(new char[1] { '@' });
+								if (mailBoxParts.Count() > 1)
 								{
-									text2 = array2[0];
+									mailBoxLocalPart = mailBoxParts[0];
 								}
-								if (text.ToLower() == text2.ToLower())
+								if (localPart.ToLower() == mailBoxLocalPart.ToLower())
 								{
-									flag = true;
-									sourceFileListDatum.Mailbox = mailBox;
+									matched = true;
+									item.Mailbox = mailBox;
 									break;
 								}
 							}
@@ -250,9 +248,9 @@ namespace PritaTra
 							{
 							}
 						}
-						if (!flag)
+						if (!matched)
 						{
-                            sourceFileListDatum.Mailbox = username;
+                            item.Mailbox = username;
 						}
 					}
 					catch
@@ -1008,12 +1006,12 @@ namespace PritaTra
 			{
 				return;
 			}
-			foreach (sourceFileList sourceFileListDatum in sourceFileListData)
+			foreach (sourceFileList item in sourceFileListData)
 			{
-                if (sourceFileListDatum.FilePath == source)
+                if (item.FilePath == source)
 				{
-					sourceFileListDatum.Mailbox = destination;
-					objectListView1.RefreshObject(sourceFileListDatum);
+					item.Mailbox = destination;
+					objectListView1.RefreshObject(item);
 				}
 			}
 		}
@@ -1024,13 +1022,13 @@ namespace PritaTra
 		public sourceFileList getSourceFileNode(string filepath)
 		{
 			sourceFileList result = new sourceFileList();
-			foreach (sourceFileList sourceFileListDatum in sourceFileListData)
+			foreach (sourceFileList item in sourceFileListData)
 			{
 				try
 				{
-					if (sourceFileListDatum.FilePath == filepath)
+					if (item.FilePath == filepath)
 					{
-						result = sourceFileListDatum;
+						result = item;
 						break;
 					}
 				}
