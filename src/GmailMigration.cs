@@ -129,7 +129,7 @@ namespace PritaTra
 
 		public void Run()
 		{
-			ServicePointManager.ServerCertificateValidationCallback = (RemoteCertificateValidationCallback)Delegate.Combine(ServicePointManager.ServerCertificateValidationCallback, new RemoteCertificateValidationCallback(ValidateServerCertificate));
+			ServicePointManager.ServerCertificateValidationCallback += ValidateServerCertificate;
 		}
 
 		public static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
@@ -277,16 +277,16 @@ namespace PritaTra
 		/// Pushes the given check state down to every descendant. The return value can never become
 		/// true, so only the side effect matters.
 		/// </summary>
-		private bool HasCheckedChildNodes(TreeNode node, bool ischecked)
+		private bool CheckChildNodes(TreeNode node, bool ischecked)
 		{
 			if (node.Nodes.Count == 0)
 			{
 				return false;
 			}
-			foreach (TreeNode node2 in node.Nodes)
+			foreach (TreeNode child in node.Nodes)
 			{
-				node2.Checked = ischecked;
-				if (HasCheckedChildNodes(node2, ischecked))
+				child.Checked = ischecked;
+				if (CheckChildNodes(child, ischecked))
 				{
 					return true;
 				}
@@ -294,7 +294,7 @@ namespace PritaTra
 			return false;
 		}
 
-		private void ImportOffice365Server(string itemType, MapiMessage message)
+		private void ImportToImapServer(string itemType, MapiMessage message)
 		{
 			try
 			{
@@ -328,20 +328,20 @@ namespace PritaTra
 				// The message is written to a temp .eml file because the append takes a file path.
 				// It is uploaded into whichever IMAP folder is currently selected. A refused upload
 				// marks the source "Failed"; the temp file is deleted either way.
-				string text = PathCombine(tempPath, "temp_" + GetFormNumber() + ".eml");
-				message.Save(text, SaveOptions.DefaultEml);
+				string emlPath = PathCombine(tempPath, "temp_" + GetFormNumber() + ".eml");
+				message.Save(emlPath, SaveOptions.DefaultEml);
 				try
 				{
 					if (imap_client.CurrentFolder != null && imap_client.CurrentFolder.Name != null)
 					{
-						imap_client.AppendMessage(imap_client.CurrentFolder.Name, text);
+						imap_client.AppendMessage(imap_client.CurrentFolder.Name, emlPath);
 					}
 				}
 				catch (Exception)
 				{
 					CurrentSource.Status = "Failed";
 				}
-				File.Delete(text);
+				File.Delete(emlPath);
 			}
 			catch (Exception)
 			{
@@ -354,8 +354,8 @@ namespace PritaTra
 			// XORs the four 32-bit words of a fresh GUID into one value and formats it as hex
 			// without padding. For example, words 0x1, 0x2, 0x4 and 0x8 give 0xF, which formats as
 			// "F". The result only has to keep temp file names apart within one run.
-			uint num = BitConverter.ToUInt32(byteArray, 0) ^ BitConverter.ToUInt32(byteArray, 4) ^ BitConverter.ToUInt32(byteArray, 8) ^ BitConverter.ToUInt32(byteArray, 12);
-			return num.ToString("X");
+			uint folded = BitConverter.ToUInt32(byteArray, 0) ^ BitConverter.ToUInt32(byteArray, 4) ^ BitConverter.ToUInt32(byteArray, 8) ^ BitConverter.ToUInt32(byteArray, 12);
+			return folded.ToString("X");
 		}
 
 		private ImapFolderInfo CreateFolder(string folderPath, string FolderType)
@@ -391,30 +391,30 @@ namespace PritaTra
                     folderLink = "";
                     try
                     {
-                        string[] path = folderPath.Split(new string[]
+                        string[] segments = folderPath.Split(new string[]
                         {
                             "\\",
                             "/"
                         }, StringSplitOptions.RemoveEmptyEntries);
-                        for (int i = 0; i < path.Length; i++)
+                        for (int i = 0; i < segments.Length; i++)
                         {
                             try
                             {
-                                string str = path[i];
+                                string segment = segments[i];
 
-                                if (!string.IsNullOrEmpty(str))
+                                if (!string.IsNullOrEmpty(segment))
                                 {
                                     // Parents are created before children. Each segment is joined
                                     // to the previous one with the server's delimiter, so a path
                                     // like "Inbox\Work" becomes "Inbox" and then "Inbox" +
                                     // delimiter + "Work". A segment joins folderLink once it
                                     // exists.
-                                    if (!imap_client.ExistFolder(folderLink + str))
+                                    if (!imap_client.ExistFolder(folderLink + segment))
                                     {
-                                        imap_client.CreateFolder(folderLink + str);
+                                        imap_client.CreateFolder(folderLink + segment);
                                     }
 
-                                    folderLink += str + imap_client.Delimiter;
+                                    folderLink += segment + imap_client.Delimiter;
                                 }
                             }
                             catch (Exception)
@@ -483,11 +483,11 @@ namespace PritaTra
 			{
 				if (folderInfoColl != null)
 				{
-					foreach (ImapFolderInfo item2 in folderInfoColl)
+					foreach (ImapFolderInfo item in folderInfoColl)
 					{
-						if (item2.Name == "Inbox")
+						if (item.Name == "Inbox")
 						{
-							result = item2;
+							result = item;
 							break;
 						}
 					}
@@ -503,13 +503,13 @@ namespace PritaTra
 				// Splits on both "\" and "/" and drops empty segments. For example, "a//b\c"
 				// appended to "T" gives "T\a\b\c". A null or empty append returns sourcePath
 				// unchanged.
-				string[] array = append.Split(new string[2] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries);
-				for (int i = 0; i < array.Length; i++)
+				string[] parts = append.Split(new string[2] { "\\", "/" }, StringSplitOptions.RemoveEmptyEntries);
+				for (int i = 0; i < parts.Length; i++)
 				{
-					string text = array[i];
-					if (!string.IsNullOrEmpty(text))
+					string part = parts[i];
+					if (!string.IsNullOrEmpty(part))
 					{
-						sourcePath = Path.Combine(sourcePath, text);
+						sourcePath = Path.Combine(sourcePath, part);
 					}
 				}
 			}
@@ -527,21 +527,20 @@ namespace PritaTra
 					// Keeps everything after the first "IPM_SUBTREE" piece, joined with "\". For
 					// example, "Top of Personal Folders\IPM_SUBTREE\Inbox" becomes "\Inbox". The
 					// leading backslash is left in place.
-					string[] array = folderPath.Split(new string[1] { "IPM_SUBTREE" }, StringSplitOptions.RemoveEmptyEntries);
-					if (array.Count() > 0)
+					string[] parts = folderPath.Split(new string[1] { "IPM_SUBTREE" }, StringSplitOptions.RemoveEmptyEntries);
+					if (parts.Count() > 0)
 					{
-						int num = 0;
-						string text = "";
-						string[] array2 = array;
-						foreach (string text2 in array2)
+						int index = 0;
+						string subtreePath = "";
+						foreach (string part in parts)
 						{
-							if (num > 0)
+							if (index > 0)
 							{
-								text = text + text2 + "\\";
+								subtreePath = subtreePath + part + "\\";
 							}
-							num++;
+							index++;
 						}
-						folderPath = text;
+						folderPath = subtreePath;
 						try
 						{
 							if (folderPath.Substring(folderPath.Length - 1, 1) == "\\")
@@ -586,7 +585,7 @@ namespace PritaTra
 			List<xFileInfo> list = new List<xFileInfo>();
 			foreach (OLMFileInfo item in CurrentSource.olmfileInfo)
 			{
-				xFileInfo xFileInfo = new xFileInfo();
+				xFileInfo fileInfo = new xFileInfo();
 				// A file belongs to the folder only when its FolderPath matches exactly. With
 				// IgnoreMetafile set, ".meta" files are kept only if their path mentions calendar
 				// or contacts. Folder and file-to-folder sources are read from disk paths; the
@@ -599,19 +598,19 @@ namespace PritaTra
 						{
 							if (item.FullFilePath.ToLower().Contains("calendar"))
 							{
-								xFileInfo.FilePath = item.FullFilePath;
-								list.Add(xFileInfo);
+								fileInfo.FilePath = item.FullFilePath;
+								list.Add(fileInfo);
 							}
 							else if (item.FullFilePath.ToLower().Contains("contacts"))
 							{
-								xFileInfo.FilePath = item.FullFilePath;
-								list.Add(xFileInfo);
+								fileInfo.FilePath = item.FullFilePath;
+								list.Add(fileInfo);
 							}
 						}
 						else
 						{
-							xFileInfo.FilePath = item.FullFilePath;
-							list.Add(xFileInfo);
+							fileInfo.FilePath = item.FullFilePath;
+							list.Add(fileInfo);
 						}
 					}
 				}
@@ -621,19 +620,19 @@ namespace PritaTra
 					{
 						if (item.entry.FileName.ToLower().Contains("calendar"))
 						{
-							xFileInfo.entry = item.entry;
-							list.Add(xFileInfo);
+							fileInfo.entry = item.entry;
+							list.Add(fileInfo);
 						}
 						else if (item.entry.FileName.ToLower().Contains("contacts"))
 						{
-							xFileInfo.entry = item.entry;
-							list.Add(xFileInfo);
+							fileInfo.entry = item.entry;
+							list.Add(fileInfo);
 						}
 					}
 					else
 					{
-						xFileInfo.entry = item.entry;
-						list.Add(xFileInfo);
+						fileInfo.entry = item.entry;
+						list.Add(fileInfo);
 					}
 				}
 			}
@@ -690,9 +689,9 @@ namespace PritaTra
 					olmreader.zipfile = source.zipfile;
 					olmreader.IgnoreMetafile = IgnoreMetafile;
 					CurrentSource = source;
-					string text = Path.GetFileName(source.FilePath);
-					text = text.Replace(".tgz", "");
-					text = text.Replace(".TGZ", "");
+					string archiveName = Path.GetFileName(source.FilePath);
+					archiveName = archiveName.Replace(".tgz", "");
+					archiveName = archiveName.Replace(".TGZ", "");
 					currentmailbox = source.Mailbox;
 					source.Status = "In Progress";
 					if (CurrentSource == null)
@@ -726,7 +725,7 @@ namespace PritaTra
 									// With "Migrate on Root Folders" checked, the archive's folder
 									// tree goes straight to the mailbox root. Otherwise it is
 									// nested under the archive file name, with ".tgz" removed.
-									folderPath = ((!checkBox1.Checked) ? PathCombine(text, olmFolderInfo.FolderTreePath) : olmFolderInfo.FolderTreePath);
+									folderPath = ((!checkBox1.Checked) ? PathCombine(archiveName, olmFolderInfo.FolderTreePath) : olmFolderInfo.FolderTreePath);
 								}
 								else
 								{
@@ -754,8 +753,8 @@ namespace PritaTra
 								// example, "C:\Mail\Sent" becomes "\Mail\Sent".
 								if (folderPath.Contains(":"))
 								{
-									string[] array = folderPath.Split(new char[1] { ':' });
-									folderPath = array[1];
+									string[] parts = folderPath.Split(new char[1] { ':' });
+									folderPath = parts[1];
 								}
 								CurrentFolder = InitFolderPathID(folderPath, "");
 								if (CurrentFolder != null)
@@ -772,24 +771,23 @@ namespace PritaTra
 										}
 									}
 									foldername = olmFolderInfo.FolderPath;
-									List<xFileInfo> oLMCurrentFolderFileList = new List<xFileInfo>();
-									oLMCurrentFolderFileList = getOLMCurrentFolderFileList(foldername);
+									List<xFileInfo> fileList = getOLMCurrentFolderFileList(foldername);
 									olmreader.tempPath = tempPath;
 									if (!CurrentSource.isFolderSelectionOption && !CurrentSource.isFiletoFolderOption)
 									{
-										string text2 = PathCombine(tempPath, "MessagePrivew");
-										if (Directory.Exists(text2))
+										string previewPath = PathCombine(tempPath, "MessagePrivew");
+										if (Directory.Exists(previewPath))
 										{
 											try
 											{
-												DirectoryInfo directoryInfo = new DirectoryInfo(text2);
+												DirectoryInfo directoryInfo = new DirectoryInfo(previewPath);
 												olmreader.RecursiveDelete(directoryInfo);
 											}
 											catch
 											{
 											}
 										}
-										olmreader.ExtractZimbraFileList(oLMCurrentFolderFileList);
+										olmreader.ExtractZimbraFileList(fileList);
 									}
 									try
 									{
@@ -802,7 +800,7 @@ namespace PritaTra
 												// The maximum is the number of listed files,
 												// including any that later fail to extract. The bar
 												// therefore may not reach the end.
-												progressBar1.Maximum = oLMCurrentFolderFileList.Count();
+												progressBar1.Maximum = fileList.Count();
 												toolStripStatusL1.Text = folderPath;
 											});
 										}
@@ -810,12 +808,12 @@ namespace PritaTra
 										{
 											DisplayMessage("Loading Message Folder : ( " + folderPath + " )");
 											objectListView1.RefreshObject(source);
-											progressBar1.Maximum = oLMCurrentFolderFileList.Count();
+											progressBar1.Maximum = fileList.Count();
 											toolStripStatusL1.Text = folderPath;
 										}
 										int num = 0;
-										int counter = oLMCurrentFolderFileList.Count();
-										foreach (xFileInfo item in oLMCurrentFolderFileList)
+										int counter = fileList.Count();
+										foreach (xFileInfo item in fileList)
 										{
 											try
 											{
@@ -855,7 +853,7 @@ namespace PritaTra
 											{
 												break;
 											}
-											ImportOffice365Server(mapiMessage.MessageClass, mapiMessage);
+											ImportToImapServer(mapiMessage.MessageClass, mapiMessage);
 											int num2 = num;
 											num = num2 + 1;
 											if (buttonImport.InvokeRequired)
@@ -985,11 +983,11 @@ namespace PritaTra
 		{
 			if (e.Node.Checked)
 			{
-				HasCheckedChildNodes(e.Node, ischecked: true);
+				CheckChildNodes(e.Node, ischecked: true);
 			}
 			else
 			{
-				HasCheckedChildNodes(e.Node, ischecked: false);
+				CheckChildNodes(e.Node, ischecked: false);
 			}
 		}
 
@@ -1039,7 +1037,7 @@ namespace PritaTra
 			return result;
 		}
 
-		private void button1_Click(object sender, EventArgs e)
+		private void buttonImport_Click(object sender, EventArgs e)
 		{
 			// After a run, the button reads "Completed" and a second click closes the window
 			// instead of starting again.
@@ -1134,7 +1132,7 @@ namespace PritaTra
 			buttonImport.TabIndex = 10;
 			buttonImport.Text = "Import Now";
 			buttonImport.UseVisualStyleBackColor = false;
-			buttonImport.Click += button1_Click;
+			buttonImport.Click += buttonImport_Click;
 			// 
 			// objectListView1
 			// 
