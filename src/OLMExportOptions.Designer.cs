@@ -41,8 +41,8 @@ namespace PritaTra
             this.mergeMbox = new System.Windows.Forms.CheckBox();
             this.groupBox2 = new System.Windows.Forms.GroupBox();
             this.fastObjectListView1 = new BrightIdeasSoftware.FastObjectListView();
-            this.cPath = ((BrightIdeasSoftware.OLVColumn)(new BrightIdeasSoftware.OLVColumn()));
-            this.From1 = ((BrightIdeasSoftware.OLVColumn)(new BrightIdeasSoftware.OLVColumn()));
+            this.cPath = new BrightIdeasSoftware.OLVColumn();
+            this.cSavedCount = new BrightIdeasSoftware.OLVColumn();
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
             this.toolStripStatusL1 = new System.Windows.Forms.Label();
             this.label5 = new System.Windows.Forms.Label();
@@ -51,8 +51,8 @@ namespace PritaTra
             this.button3 = new System.Windows.Forms.Button();
             this.szFile = new System.Windows.Forms.Label();
             this.objectListView1 = new BrightIdeasSoftware.FastObjectListView();
-            this.cExport = ((BrightIdeasSoftware.OLVColumn)(new BrightIdeasSoftware.OLVColumn()));
-            this.ExportDesc = ((BrightIdeasSoftware.OLVColumn)(new BrightIdeasSoftware.OLVColumn()));
+            this.cExport = new BrightIdeasSoftware.OLVColumn();
+            this.ExportDesc = new BrightIdeasSoftware.OLVColumn();
             this.groupBox1.SuspendLayout();
             this.SplitPanel.SuspendLayout();
             this.groupBox2.SuspendLayout();
@@ -74,7 +74,7 @@ namespace PritaTra
             // 
             // BrowseFile
             // 
-            this.BrowseFile.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(60)))), ((int)(((byte)(128)))));
+            this.BrowseFile.BackColor = System.Drawing.Color.FromArgb(51, 60, 128);
             this.BrowseFile.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.BrowseFile.ForeColor = System.Drawing.Color.White;
             this.BrowseFile.Location = new System.Drawing.Point(481, 11);
@@ -124,7 +124,7 @@ namespace PritaTra
             // comboBoxSplitSize
             // 
             this.comboBoxSplitSize.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-            this.comboBoxSplitSize.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
+            this.comboBoxSplitSize.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
             this.comboBoxSplitSize.FormattingEnabled = true;
             this.comboBoxSplitSize.Items.AddRange(new object[] {
             "100-MB",
@@ -153,7 +153,7 @@ namespace PritaTra
             // label3
             // 
             this.label3.AutoSize = true;
-            this.label3.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
+            this.label3.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
             this.label3.Location = new System.Drawing.Point(117, 10);
             this.label3.Name = "label3";
             this.label3.Size = new System.Drawing.Size(46, 13);
@@ -163,7 +163,7 @@ namespace PritaTra
             // pMode
             // 
             this.pMode.AutoSize = true;
-            this.pMode.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
+            this.pMode.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
             this.pMode.Location = new System.Drawing.Point(7, 8);
             this.pMode.Name = "pMode";
             this.pMode.Size = new System.Drawing.Size(70, 17);
@@ -175,7 +175,7 @@ namespace PritaTra
             // 
             this.mergeMbox.AutoSize = true;
             this.mergeMbox.Enabled = false;
-            this.mergeMbox.ForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(64)))), ((int)(((byte)(64)))), ((int)(((byte)(64)))));
+            this.mergeMbox.ForeColor = System.Drawing.Color.FromArgb(64, 64, 64);
             this.mergeMbox.Location = new System.Drawing.Point(390, 160);
             this.mergeMbox.Name = "mergeMbox";
             this.mergeMbox.Size = new System.Drawing.Size(203, 17);
@@ -198,11 +198,11 @@ namespace PritaTra
             // fastObjectListView1
             // 
             this.fastObjectListView1.AllColumns.Add(this.cPath);
-            this.fastObjectListView1.AllColumns.Add(this.From1);
+            this.fastObjectListView1.AllColumns.Add(this.cSavedCount);
             this.fastObjectListView1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.fastObjectListView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.cPath,
-            this.From1});
+            this.cSavedCount});
             this.fastObjectListView1.Cursor = System.Windows.Forms.Cursors.Default;
             this.fastObjectListView1.FullRowSelect = true;
             this.fastObjectListView1.GridLines = true;
@@ -225,12 +225,12 @@ namespace PritaTra
             this.cPath.Text = "Folder Path";
             this.cPath.Width = 407;
             // 
-            // From1
+            // cSavedCount
             // 
-            this.From1.AspectName = "saved_message_count";
-            this.From1.CellPadding = null;
-            this.From1.Text = "Save Items";
-            this.From1.Width = 90;
+            this.cSavedCount.AspectName = "saved_message_count";
+            this.cSavedCount.CellPadding = null;
+            this.cSavedCount.Text = "Save Items";
+            this.cSavedCount.Width = 90;
             // 
             // progressBar1
             // 
@@ -271,7 +271,7 @@ namespace PritaTra
             // 
             // SaveMailboxBtn
             // 
-            this.SaveMailboxBtn.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(51)))), ((int)(((byte)(60)))), ((int)(((byte)(128)))));
+            this.SaveMailboxBtn.BackColor = System.Drawing.Color.FromArgb(51, 60, 128);
             this.SaveMailboxBtn.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
             this.SaveMailboxBtn.ForeColor = System.Drawing.Color.White;
             this.SaveMailboxBtn.Location = new System.Drawing.Point(162, 543);
@@ -280,7 +280,7 @@ namespace PritaTra
             this.SaveMailboxBtn.TabIndex = 8;
             this.SaveMailboxBtn.Text = "Save Data";
             this.SaveMailboxBtn.UseVisualStyleBackColor = false;
-            this.SaveMailboxBtn.Click += new System.EventHandler(this.button2_Click);
+            this.SaveMailboxBtn.Click += new System.EventHandler(this.SaveMailboxBtn_Click);
             // 
             // button3
             // 
@@ -337,7 +337,7 @@ namespace PritaTra
             this.cExport.AspectName = "ExportOption";
             this.cExport.CellPadding = null;
             this.cExport.Groupable = false;
-            this.cExport.HeaderForeColor = System.Drawing.Color.FromArgb(((int)(((byte)(192)))), ((int)(((byte)(192)))), ((int)(((byte)(255)))));
+            this.cExport.HeaderForeColor = System.Drawing.Color.FromArgb(192, 192, 255);
             this.cExport.Text = "Export Option";
             this.cExport.Width = 97;
             // 
@@ -405,7 +405,7 @@ namespace PritaTra
         private System.Windows.Forms.Button button3;
         private BrightIdeasSoftware.FastObjectListView fastObjectListView1;
         private BrightIdeasSoftware.OLVColumn cPath;
-        private BrightIdeasSoftware.OLVColumn From1;
+        private BrightIdeasSoftware.OLVColumn cSavedCount;
         private System.Windows.Forms.CheckBox mergeMbox;
         private System.Windows.Forms.Label szFile;
         private BrightIdeasSoftware.FastObjectListView objectListView1;

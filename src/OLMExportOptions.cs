@@ -210,7 +210,7 @@ namespace PritaTra
         /// Needs a destination folder first. The trial notice does not stop the run; the
         /// 30-per-folder cap is applied inside the worker.
         /// </summary>
-        private void button2_Click(object sender, EventArgs e)
+        private void SaveMailboxBtn_Click(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(destinationPath))
             {
