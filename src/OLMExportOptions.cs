@@ -1629,9 +1629,9 @@ namespace PritaTra
             if ((item != null) && (e.Item.Checked))
             {
                 objectListView1.SelectedItem = item;
-                var cc_bcc = BrightIdeasSoftware.ObjectListView.EnumerableToArray(objectListView1.Objects, true);
-                cc_bcc.Remove(item.RowObject);
-                objectListView1.UncheckObjects(cc_bcc);
+                var others = BrightIdeasSoftware.ObjectListView.EnumerableToArray(objectListView1.Objects, true);
+                others.Remove(item.RowObject);
+                objectListView1.UncheckObjects(others);
             }
 
         }
@@ -1647,9 +1647,9 @@ namespace PritaTra
             if (item != null)
             {
                 item.Checked = true;
-                var emd = BrightIdeasSoftware.ObjectListView.EnumerableToArray(objectListView1.Objects, true);
-                emd.Remove(item.RowObject);
-                objectListView1.UncheckObjects(emd);
+                var others = BrightIdeasSoftware.ObjectListView.EnumerableToArray(objectListView1.Objects, true);
+                others.Remove(item.RowObject);
+                objectListView1.UncheckObjects(others);
             }
 
             object selectedObject = this.objectListView1.SelectedObject;
@@ -1658,9 +1658,9 @@ namespace PritaTra
                 return;
             }
 
-            ExportDataOption exfList = (ExportDataOption)selectedObject;
+            ExportDataOption option = (ExportDataOption)selectedObject;
 
-            export_mode = exfList.ExportOption.ToLower();
+            export_mode = option.ExportOption.ToLower();
             if (export_mode == "pst")
             {
                 SplitPanel.Enabled = true;
