@@ -83,7 +83,7 @@ namespace PritaTra
             {
                 // The chosen folder is created if needed and shown read-only in the disabled text
                 // box. destinationPath keeps its previous value if the dialog is cancelled.
-                destinationPath = dr.SelectedPath.ToString();
+                destinationPath = dr.SelectedPath;
                 if (destinationPath != "")
                 {
                     Directory.CreateDirectory(destinationPath);
@@ -294,22 +294,22 @@ namespace PritaTra
         /// </summary>
         public string getPSTPath(string SelectedFolder)
         {
-            string addiationalpstname = "";
+            string pstName = "";
             if (pMode.Checked)
             {
-                addiationalpstname = DestinationStoreName;
+                pstName = DestinationStoreName;
                 // Strips an ".ost" suffix in lower or upper case so the store name does not carry
                 // it into the .pst name. Mixed case such as ".Ost" is left as is.
-                addiationalpstname = addiationalpstname.Replace(".ost", "");
-                addiationalpstname = addiationalpstname.Replace(".OST", "");
-                addiationalpstname = addiationalpstname + "(" + pstindex.ToString() + ")";
+                pstName = pstName.Replace(".ost", "");
+                pstName = pstName.Replace(".OST", "");
+                pstName = pstName + "(" + pstindex.ToString() + ")";
                 pstindex = pstindex + 1;
             }
             else
             {
-                addiationalpstname = DestinationStoreName;
+                pstName = DestinationStoreName;
             }
-            string temppstpath = destinationPath + "\\" + addiationalpstname + ".pst";
+            string temppstpath = destinationPath + "\\" + pstName + ".pst";
 
             // Avoids overwriting an existing file by appending the current local time. Characters
             // that are invalid in a file name (':', '\', '/', '?') are removed from it. Spaces and
@@ -322,7 +322,7 @@ namespace PritaTra
                 dt = dt.Replace("/", "");
                 dt = dt.Replace("?", "");
 
-                temppstpath = destinationPath + "\\" + addiationalpstname + dt + ".pst";
+                temppstpath = destinationPath + "\\" + pstName + dt + ".pst";
             }
 
             pstpath = temppstpath;
@@ -773,15 +773,14 @@ namespace PritaTra
                                             // folders are created with the right container class.
                                             // initFolder would create them untyped.
                                             AddFolder(path, "");
-                                            currentFolder = initFolder(path.ToString());
+                                            currentFolder = initFolder(path);
                                             savingLogProgress SaveLog = new savingLogProgress();
                                             SaveLog.folder_path = path;
                                             SaveLog.saved_message_count = 0;
                                             try
                                             {
                                                 foldername = item.FolderPath;
-                                                List<xFileInfo> FileList = new List<xFileInfo>();
-                                                FileList = getOLMCurrentFolderFileList(foldername);
+                                                List<xFileInfo> FileList = getOLMCurrentFolderFileList(foldername);
                                                 if (progressBar1.InvokeRequired)
                                                 {
                                                     progressBar1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
@@ -820,13 +819,13 @@ namespace PritaTra
                                                 // This is the preview extraction directory. It is
                                                 // cleared only when an archive is open, because only
                                                 // then does extraction write into it.
-                                                string path2 = tempPath + "\\MessagePrivew\\";
+                                                string previewPath = tempPath + "\\MessagePrivew\\";
                                                 int i = 0;
-                                                if (this.zipfile != null && Directory.Exists(path2))
+                                                if (this.zipfile != null && Directory.Exists(previewPath))
                                                 {
                                                     try
                                                     {
-                                                        var directoryInfo = new DirectoryInfo(path2);
+                                                        var directoryInfo = new DirectoryInfo(previewPath);
                                                         olmreader.RecursiveDelete(directoryInfo);
 
                                                     }
@@ -838,7 +837,7 @@ namespace PritaTra
                                                 // per-message extract calls that follow can read
                                                 // them.
                                                 this.olmreader.ExtractZimbraFileList(FileList);
-                                                int imacount = 0;
+                                                int messagesSinceSizeCheck = 0;
                                                 foreach (xFileInfo xFileItem in FileList)
                                                 {
                                                     // A failure on one message is swallowed, so the rest of
@@ -873,14 +872,14 @@ namespace PritaTra
                                                                 break;
                                                             }
                                                         }
-                                                        imacount = imacount + 1;
-                                                        // The size check runs only once imacount passes 30,
-                                                        // and imacount is reset to 0 after each check. So
+                                                        messagesSinceSizeCheck = messagesSinceSizeCheck + 1;
+                                                        // The size check runs only once messagesSinceSizeCheck
+                                                        // passes 30, and it is reset to 0 after each check. So
                                                         // the PST file is measured about once every 31
                                                         // messages, and a split file can grow past
                                                         // maxsizeofPST by up to that many messages before a
                                                         // new file is started.
-                                                        if (pMode.Checked && maxsizeofPST != 0 && maxsizeofPST > 0 && imacount > 30)
+                                                        if (pMode.Checked && maxsizeofPST != 0 && maxsizeofPST > 0 && messagesSinceSizeCheck > 30)
                                                         {
                                                             try
                                                             {
@@ -898,11 +897,11 @@ namespace PritaTra
                                                                     ReleaseStore();
                                                                     CreatePST(getPSTPath(destinationPath), DestinationStoreName);
                                                                     AddFolder(path, "");
-                                                                    currentFolder = initFolder(path.ToString());
+                                                                    currentFolder = initFolder(path);
                                                                 }
                                                             }
                                                             catch { }
-                                                            imacount = 0;
+                                                            messagesSinceSizeCheck = 0;
                                                         }
                                                         if (message != null)
                                                         {
@@ -922,7 +921,7 @@ namespace PritaTra
                                                                         progressBar1.Value = i;
                                                                         if (message.Subject != null)
                                                                         {
-                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                             if (SaveLog != null)
                                                                             {
@@ -939,7 +938,7 @@ namespace PritaTra
                                                                 {
                                                                     if (message.Subject != null)
                                                                     {
-                                                                        toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                        toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                         if (SaveLog != null)
                                                                         {
@@ -1031,8 +1030,7 @@ namespace PritaTra
                                             try
                                             {
                                                 foldername = item.FolderPath;
-                                                List<xFileInfo> FileList = new List<xFileInfo>();
-                                                FileList = getOLMCurrentFolderFileList(foldername);
+                                                List<xFileInfo> FileList = getOLMCurrentFolderFileList(foldername);
                                                 if (progressBar1.InvokeRequired)
                                                 {
                                                     progressBar1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
@@ -1067,17 +1065,17 @@ namespace PritaTra
                                                     this.progressBar1.Maximum = FileList.Count;
 
                                                 }
-                                                string path2 = PathCombine(tempPath, "MessagePrivew");
+                                                string previewPath = PathCombine(tempPath, "MessagePrivew");
 
                                                 int i = 0;
                                                 // The preview directory is cleared before every
                                                 // folder in these modes, whether or not an archive
                                                 // is open.
-                                                if (Directory.Exists(path2))
+                                                if (Directory.Exists(previewPath))
                                                 {
                                                     try
                                                     {
-                                                        var directoryInfo = new DirectoryInfo(path2);
+                                                        var directoryInfo = new DirectoryInfo(previewPath);
                                                         olmreader.RecursiveDelete(directoryInfo);
 
                                                     }
@@ -1203,8 +1201,8 @@ namespace PritaTra
                                                                 if (message.MessageClass.ToLower().Contains("contact"))
                                                                 {
                                                                     saveFilepath = PathCombine(savepath, fileName + "-" + i.ToString() + ".vcf");
-                                                                    MapiContact msg = (MapiContact)message.ToMapiMessageItem();
-                                                                    msg.Save(saveFilepath, ContactSaveFormat.VCard);
+                                                                    MapiContact contact = (MapiContact)message.ToMapiMessageItem();
+                                                                    contact.Save(saveFilepath, ContactSaveFormat.VCard);
                                                                 }
                                                                 // This counts every message, including ones skipped
                                                                 // because their class is not a contact. The progress
@@ -1219,8 +1217,8 @@ namespace PritaTra
                                                                 if (message.MessageClass.ToLower().Contains("appointment"))
                                                                 {
                                                                     saveFilepath = PathCombine(savepath, fileName + "-" + i.ToString() + ".ics");
-                                                                    MapiCalendar msg = (MapiCalendar)message.ToMapiMessageItem();
-                                                                    msg.Save(saveFilepath, AppointmentSaveFormat.Ics);
+                                                                    MapiCalendar appointment = (MapiCalendar)message.ToMapiMessageItem();
+                                                                    appointment.Save(saveFilepath, AppointmentSaveFormat.Ics);
                                                                 }
                                                                 // Like vcf, this counts non-appointment messages
                                                                 // too, so "Save Items" can exceed the number of .ics
@@ -1248,7 +1246,7 @@ namespace PritaTra
                                                                         progressBar1.Value = i;
                                                                         if (message.Subject != null)
                                                                         {
-                                                                            toolStripStatusL1.Text = "Please wait ... Saving Message : " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                            toolStripStatusL1.Text = "Please wait ... Saving Message : " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                             if (SaveLog != null)
                                                                             {
@@ -1265,7 +1263,7 @@ namespace PritaTra
                                                                 {
                                                                     if (message.Subject != null)
                                                                     {
-                                                                        toolStripStatusL1.Text = "Please wait ... Saving Message : " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                        toolStripStatusL1.Text = "Please wait ... Saving Message : " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                         if (SaveLog != null)
                                                                         {
@@ -1356,17 +1354,17 @@ namespace PritaTra
                                             {
                                                 path = path.Replace(source.ExtractedTGZPath, "");
                                             }
-                                            string savepath2 = PathCombine(destinationPath, DestinationStoreName + "\\" + path);
+                                            string folderSavePath = PathCombine(destinationPath, DestinationStoreName + "\\" + path);
                                             // Without merge, each folder gets its own mbox named
                                             // after its last path segment. Example:
                                             // "...\Inbox\Work" becomes "Work\Work.mbox". The
                                             // writer is disposed at the end of that folder.
                                             if (mergeMbox.Checked == false)
                                             {
-                                                Directory.CreateDirectory(savepath2);
-                                                DirectoryInfo dimbox = new DirectoryInfo(savepath2);
+                                                Directory.CreateDirectory(folderSavePath);
+                                                DirectoryInfo dimbox = new DirectoryInfo(folderSavePath);
                                                 string filename = dimbox.Name;
-                                                savepath = PathCombine(savepath2, filename + ".mbox");
+                                                savepath = PathCombine(folderSavePath, filename + ".mbox");
                                                 mbox = new MboxrdStorageWriter(savepath, false);
                                             }
                                             savingLogProgress SaveLog = new savingLogProgress();
@@ -1375,8 +1373,7 @@ namespace PritaTra
                                             try
                                             {
                                                 foldername = item.FolderPath;
-                                                List<xFileInfo> FileList = new List<xFileInfo>();
-                                                FileList = getOLMCurrentFolderFileList(foldername);
+                                                List<xFileInfo> FileList = getOLMCurrentFolderFileList(foldername);
                                                 if (progressBar1.InvokeRequired)
                                                 {
                                                     progressBar1.Invoke((System.Windows.Forms.MethodInvoker)delegate()
@@ -1411,13 +1408,13 @@ namespace PritaTra
                                                     this.progressBar1.Maximum = FileList.Count;
 
                                                 }
-                                                string path2 = PathCombine(tempPath, "MessagePrivew");
+                                                string previewPath = PathCombine(tempPath, "MessagePrivew");
                                                 int i = 0;
-                                                if (Directory.Exists(path2))
+                                                if (Directory.Exists(previewPath))
                                                 {
                                                     try
                                                     {
-                                                        var directoryInfo = new DirectoryInfo(path2);
+                                                        var directoryInfo = new DirectoryInfo(previewPath);
                                                         olmreader.RecursiveDelete(directoryInfo);
 
                                                     }
@@ -1472,7 +1469,7 @@ namespace PritaTra
                                                                             progressBar1.Value = i;
                                                                             if (message.Subject != null)
                                                                             {
-                                                                                toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                                toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                                 if (SaveLog != null)
                                                                                 {
@@ -1489,7 +1486,7 @@ namespace PritaTra
                                                                     {
                                                                         if (message.Subject != null)
                                                                         {
-                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject.ToString() + " )";
+                                                                            toolStripStatusL1.Text = "Saving Message " + i.ToString() + ": ( " + message.Subject + " )";
 
                                                                             if (SaveLog != null)
                                                                             {
